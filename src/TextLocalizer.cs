@@ -1,0 +1,16 @@
+using UnityEngine;
+using UnityEngine.UI;
+
+/// <summary>
+/// Sets the sibling Text from the localisation key KeyName on Start.
+/// </summary>
+public class TextLocalizer : MonoBehaviour
+{
+    public string KeyName;
+
+    private void Start()
+    {
+        Text tb = GetComponent<Text>();
+        tb.text = LocalizationProvider.GetString(KeyName, tb);
+    }
+}
