@@ -464,7 +464,7 @@ public class HighScoreManager : MonoBehaviour
    internal void RecalculateScoreOnGameEnd(GameResult gameResult)
    {
       currentScoreWithoutBonusMovesTime = currentScore;
-      if (gameResult == GameResult.VICTORY)
+      if (gameResult == GameResult.Won)
       {
          if (IsMovesEnabled && gameMoves > 0)
          {

@@ -18,17 +18,14 @@ public class LevelsSettings : MonoBehaviour, IUniqueName
         canvas = GetComponent<Canvas>();
         canvas.enabled = false;
 
-        // Turned off at startup leaves previousVolume at 0, so switching audio back on restores 0
-        // until volume changes.
+        // Remembered before muting, so switching audio back on restores it even when the window
+        // opens muted. The listener is already silent when audio was muted on an earlier visit of
+        // this scene; full volume is restored then.
+        previousVolume = AudioListener.volume > 0 ? AudioListener.volume : 1;
         if (GameProgress.Instance.MusicTurnedOff)
         {
             audioToggle.isOn = false;
             AudioListener.volume = 0;
-        }
-        else
-        {
-            // Remembered so unmuting restores the level used before muting.
-            previousVolume = AudioListener.volume;
         }
 
         musicSlider.value = GameProgress.Instance.MusicVolume;

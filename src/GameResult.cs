@@ -1,0 +1,9 @@
+public enum GameResult
+{
+    Won,
+    Lost,
+    TerminatedToQuit,
+    TerminatedToRetry,
+    OutOfMoves,
+    TimeOut
+}

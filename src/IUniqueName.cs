@@ -1,0 +1,7 @@
+using UnityEngine;
+
+public interface IUniqueName
+{
+    string UniqueName { get; }
+    Canvas WindowCanvas { get; }
+}

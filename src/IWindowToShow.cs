@@ -1,0 +1,5 @@
+public interface IWindowToShow
+{
+    void Show();
+    void Remove();
+}

@@ -1,0 +1,7 @@
+public static class StringExtension
+{
+    public static string ToStringPercentage(this string value)
+    {
+        return value + "%";
+    }
+}
