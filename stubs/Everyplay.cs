@@ -1,5 +1,6 @@
 // Stand-in for the Everyplay gameplay recorder SDK: this machine has no recorder, so it keeps only
-// the recording state and metadata it is given.
+// the recording state and metadata it is given, and prints when its sharing window is asked for.
+using System;
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -45,6 +46,7 @@ public static class Everyplay
 
     public static void ShowSharingModal()
     {
+        Console.WriteLine("Everyplay: ShowSharingModal");
     }
 
     public static void SetMetadata(string key, object val)

@@ -134,6 +134,7 @@ public class EndTests : GameTest
         Assert.True(Everyplay.IsRecording());
         Click("EndShare");
         Assert.False(Everyplay.IsRecording());
+        Assert.Contains("Everyplay: ShowSharingModal", Output.ToString());
         Assert.Contains("Analytics: ShareVideo SharedFrom=Button", Output.ToString());
         Assert.DoesNotContain("Social: ShowLeaderboardUI", Output.ToString());
 
