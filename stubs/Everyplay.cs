@@ -1,7 +1,6 @@
 // Stand-in for the Everyplay gameplay recorder SDK: this machine has no recorder, so it keeps only
-// the recording state and metadata it is given, and prints when its sharing window is asked for.
+// whether it records, and prints the rest it is asked.
 using System;
-using System.Collections.Generic;
 using UnityEngine;
 
 public static class Everyplay
@@ -10,8 +9,6 @@ public static class Everyplay
     public static bool RecordingSupported = false;
 
     private static bool recording;
-    private static bool paused;
-    private static readonly Dictionary<string, object> metadata = new Dictionary<string, object>();
 
     public static bool IsRecordingSupported()
     {
@@ -21,13 +18,11 @@ public static class Everyplay
     public static void StartRecording()
     {
         recording = RecordingSupported;
-        paused = false;
     }
 
     public static void StopRecording()
     {
         recording = false;
-        paused = false;
     }
 
     public static bool IsRecording()
@@ -37,7 +32,7 @@ public static class Everyplay
 
     public static void PauseRecording()
     {
-        paused = recording;
+        Console.WriteLine("Everyplay: PauseRecording");
     }
 
     public static void TakeThumbnail()
@@ -51,7 +46,7 @@ public static class Everyplay
 
     public static void SetMetadata(string key, object val)
     {
-        metadata[key] = val;
+        Console.WriteLine("Everyplay: SetMetadata " + key + "=" + val);
     }
 }
 
