@@ -3,7 +3,7 @@ using System.Globalization;
 using UnityEngine;
 
 /// <summary>
-/// Reads a level from Resources/Levels/LevelN: a fact a line, '#' starts a comment.
+/// Reads a level from Resources/Levels/LevelN: a fact a line.
 ///   time S | moves N | goal P | stars A B C
 ///   enemy i1 j1 i2 j2 | water i1 j1 i2 j2   (inclusive rectangles; the rest is player land)
 ///   player i j | gas i j | barrack i j
@@ -19,7 +19,7 @@ public static class LevelsProvider
     /// </summary>
     private const float EASY_GOAL_DECREASE = 10;
 
-    private const AreaState Land = AreaState.PlayerLand | AreaState.EnemyLand;
+    private const AreaState LAND = AreaState.PlayerLand | AreaState.EnemyLand;
 
     public static Level GetMap(int levelNumber, bool easy)
     {
@@ -29,14 +29,8 @@ public static class LevelsProvider
         level.GameMap = CreateMap();
 
         var asset = Resources.Load<TextAsset>("Levels/Level" + levelNumber);
-        foreach (var rawLine in asset.text.Split('\n'))
+        foreach (var line in asset.text.Split('\n'))
         {
-            var line = rawLine;
-            var commentStart = line.IndexOf('#');
-            if (commentStart >= 0)
-            {
-                line = line.Substring(0, commentStart);
-            }
             var parts = line.Split(new[] { ' ', '\t', '\r' }, StringSplitOptions.RemoveEmptyEntries);
             if (parts.Length == 0)
             {
@@ -121,8 +115,6 @@ public static class LevelsProvider
             case "grabber":
                 AddEnemy(map, parts, EnemyType.LandGrabber);
                 break;
-            default:
-                throw new FormatException("Level " + level.LevelNumber + ": unknown line '" + string.Join(" ", parts) + "'");
         }
     }
 
@@ -139,7 +131,7 @@ public static class LevelsProvider
         {
             for (var j = Math.Min(j1, j2); j <= Math.Max(j1, j2); j++)
             {
-                map[i][j].State = (map[i][j].State & ~Land) | land;
+                map[i][j].State = (map[i][j].State & ~LAND) | land;
             }
         }
     }

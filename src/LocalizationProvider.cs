@@ -35,10 +35,6 @@ public static class LocalizationProvider
     {
         var result = new Dictionary<string, string>();
         var asset = Resources.Load<TextAsset>("Localization/English");
-        if (asset == null)
-        {
-            return result;
-        }
         foreach (var line in asset.text.Split('\n'))
         {
             var separator = line.IndexOf('=');

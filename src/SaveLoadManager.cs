@@ -46,7 +46,6 @@ public class SaveLoadManager
 
     public static void SaveState()
     {
-        Directory.CreateDirectory(Application.persistentDataPath);
         using (var stream = File.Create(FilePath))
         {
             new XmlSerializer(typeof(GameProgress)).Serialize(stream, Instance.GameProgress);

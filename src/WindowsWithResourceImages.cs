@@ -11,8 +11,6 @@ public class WindowsWithResourceImages : MonoBehaviour, IWindowToShow
     /// Resources paths, one for each entry of Images.
     /// </summary>
     public string[] ImagePaths;
-    public int ImageWidth = 2048;
-    public int ImageHeight = 1536;
 
     /// <summary>
     /// Called from GameWindowsManager.Awake, before this Start would run, so the canvas is looked
@@ -20,9 +18,11 @@ public class WindowsWithResourceImages : MonoBehaviour, IWindowToShow
     /// </summary>
     public void Show()
     {
+        const int width = 2048;
+        const int height = 1536;
         for (var i = 0; i < Images.Length; i++)
         {
-            Images[i].sprite = JPGImageLoader.GetSprite(ImagePaths[i], ImageWidth, ImageHeight);
+            Images[i].sprite = JPGImageLoader.GetSprite(ImagePaths[i], width, height);
         }
         GetComponent<Canvas>().enabled = true;
     }

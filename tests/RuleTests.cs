@@ -100,22 +100,6 @@ public class RuleTests : GameTest
         Assert.Equal("2,0 2,1", Show(north));
     }
 
-    [Fact]
-    public void LevelFileWithAnUnknownLineIsRejected()
-    {
-        // A level number the game never asks for, written beside the copied levels and removed.
-        var file = Path.Combine(AppContext.BaseDirectory, "Resources", "Levels", "Level999.txt");
-        File.WriteAllText(file, "# test\ngoal 50\nfence 1 1 2 2\n");
-        try
-        {
-            Assert.Throws<FormatException>(() => LevelsProvider.GetMap(999, false));
-        }
-        finally
-        {
-            File.Delete(file);
-        }
-    }
-
     private static bool Has(Area area, AreaState state)
     {
         return (area.State & state) == state;

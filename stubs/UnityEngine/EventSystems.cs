@@ -6,12 +6,7 @@ namespace UnityEngine.EventSystems
 {
     public class EventSystem : MonoBehaviour
     {
-        public static EventSystem current { get; set; }
-
-        private void Awake()
-        {
-            current = this;
-        }
+        public static EventSystem current { get; }
     }
 
     public class BaseEventData

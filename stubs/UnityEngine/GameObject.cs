@@ -61,18 +61,6 @@ namespace UnityEngine
             return default(T);
         }
 
-        public Component GetComponent(Type type)
-        {
-            foreach (Component component in components)
-            {
-                if (type.IsInstanceOfType(component))
-                {
-                    return component;
-                }
-            }
-            return null;
-        }
-
         public void SetActive(bool value)
         {
             if (value == active)

@@ -4,7 +4,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Reflection;
-using UnityEngine.Events;
 
 namespace UnityEngine
 {
@@ -186,18 +185,6 @@ namespace UnityEngine
             {
                 return map.TryGetValue(value, out mapped) ? mapped : value;
             }
-            if (value is Array array)
-            {
-                var copy = (Array)array.Clone();
-                if (!array.GetType().GetElementType().IsValueType)
-                {
-                    for (int i = 0; i < copy.Length; i++)
-                    {
-                        copy.SetValue(Remap(array.GetValue(i), map), i);
-                    }
-                }
-                return copy;
-            }
             if (value is IList list && value.GetType().IsGenericType)
             {
                 var copy = (IList)Activator.CreateInstance(value.GetType());
@@ -206,10 +193,6 @@ namespace UnityEngine
                     copy.Add(Remap(item, map));
                 }
                 return copy;
-            }
-            if (value is UnityEventBase unityEvent)
-            {
-                return unityEvent.Copy(target => target != null && map.TryGetValue(target, out mapped) ? mapped : target);
             }
             return value;
         }
@@ -232,11 +215,6 @@ namespace UnityEngine
         public T GetComponent<T>()
         {
             return go.GetComponent<T>();
-        }
-
-        public Component GetComponent(Type type)
-        {
-            return go.GetComponent(type);
         }
     }
 

@@ -1,6 +1,5 @@
 // Stand-in for Unity's UI components (UnityEngine.UI) and events (UnityEngine.Events): Unity
 // cannot run here, so nothing is drawn; they keep their state, and a click runs the listeners.
-using System;
 using System.Collections.Generic;
 using UnityEngine.EventSystems;
 
@@ -10,19 +9,7 @@ namespace UnityEngine.Events
 
     public delegate void UnityAction<T0>(T0 arg0);
 
-    public abstract class UnityEventBase
-    {
-        // A copy for a cloned object: listeners on objects of the clone move to the clone's objects.
-        internal abstract UnityEventBase Copy(Func<object, object> remap);
-
-        internal static T Repoint<T>(T listener, Func<object, object> remap) where T : Delegate
-        {
-            object target = remap(listener.Target);
-            return ReferenceEquals(target, listener.Target) ? listener : (T)Delegate.CreateDelegate(typeof(T), target, listener.Method);
-        }
-    }
-
-    public class UnityEvent : UnityEventBase
+    public class UnityEvent
     {
         private readonly List<UnityAction> listeners = new List<UnityAction>();
 
@@ -38,16 +25,9 @@ namespace UnityEngine.Events
                 listener();
             }
         }
-
-        internal override UnityEventBase Copy(Func<object, object> remap)
-        {
-            var copy = new UnityEvent();
-            listeners.ForEach(l => copy.listeners.Add(Repoint(l, remap)));
-            return copy;
-        }
     }
 
-    public class UnityEvent<T0> : UnityEventBase
+    public class UnityEvent<T0>
     {
         private readonly List<UnityAction<T0>> listeners = new List<UnityAction<T0>>();
 
@@ -62,13 +42,6 @@ namespace UnityEngine.Events
             {
                 listener(arg0);
             }
-        }
-
-        internal override UnityEventBase Copy(Func<object, object> remap)
-        {
-            var copy = new UnityEvent<T0>();
-            listeners.ForEach(l => copy.listeners.Add(Repoint(l, remap)));
-            return copy;
         }
     }
 }
