@@ -18,6 +18,8 @@ public static class Program
     {
         Scenes.Register(Console.Out);
         Engine.LoadScene(args.Length > 0 ? args[0] : Constants.Scenes.CompanySplashScreen);
+        // As in Unity, the scene's Start runs before any input.
+        Frame();
         string line;
         while ((line = Console.ReadLine()) != null)
         {
@@ -26,8 +28,8 @@ public static class Program
     }
 
     /// <summary>
-    /// wait S | press KEY (Up, Down, Left, Right, Escape) | click NAME | show | map. Answers what the
-    /// command prints.
+    /// wait S | press KEY (Up, Down, Left, Right, Escape) | click NAME | show | map | app pause |
+    /// app resume. Answers what the command prints.
     /// </summary>
     public static string Run(string line)
     {
@@ -54,6 +56,9 @@ public static class Program
                 return Show();
             case "map":
                 return Map();
+            case "app" when argument == "pause" || argument == "resume":
+                Engine.SendApplicationPause(argument == "pause");
+                return string.Empty;
             default:
                 return "Unknown command: " + line + "\n";
         }
@@ -117,6 +122,11 @@ public static class Program
             if (text != null && text.enabled)
             {
                 output.Append(gameObject.name + ": " + text.text + "\n");
+            }
+            var image = gameObject.GetComponent<Image>();
+            if (image != null && image.enabled)
+            {
+                output.Append(gameObject.name + ": image at " + gameObject.GetComponent<RectTransform>().anchoredPosition + "\n");
             }
         }
         return output.ToString();

@@ -243,6 +243,12 @@ public static class Scenes
             var window = MakeWindow(field.Name);
             if (field.FieldType == typeof(Canvas))
             {
+                // The overlays of levels 1 and 3 have no script to show them: the scene holds them shown.
+                if (field.Name == "TutorialLevel1InGame" || field.Name == "TutorialLevel2InGame")
+                {
+                    window.enabled = true;
+                    window.gameObject.AddComponent<Image>();
+                }
                 field.SetValue(windowsManager, window);
                 continue;
             }
@@ -257,16 +263,27 @@ public static class Scenes
 
         var level2Tutorial = Script<Level3InGameTutorial>(windowsManager.TutorialLevel3InGame.gameObject);
         level2Tutorial.PlayerSpeed = playerBehavior;
-        level2Tutorial.Description = Make("Description", level2Tutorial.gameObject, false);
-        level2Tutorial.Move1 = Make("Move1", level2Tutorial.gameObject, false);
-        level2Tutorial.Move2 = Make("Move2", level2Tutorial.gameObject, false);
-        level2Tutorial.GameGoal = Make("GameGoal", level2Tutorial.gameObject, false);
+        level2Tutorial.Description = Hint("Description", level2Tutorial.gameObject);
+        level2Tutorial.Move1 = Hint("Move1", level2Tutorial.gameObject);
+        level2Tutorial.Move2 = Hint("Move2", level2Tutorial.gameObject);
+        level2Tutorial.GameGoal = Hint("GameGoal", level2Tutorial.gameObject);
+        level2Tutorial.SpeedSliderButtonPosition = Make("SpeedSliderButtonPosition", level2Tutorial.gameObject).AddComponent<Image>().GetComponent<RectTransform>();
 
         var level5Tutorial = Script<Level4InGameTutorial>(windowsManager.TutorialLevel4InGame.gameObject);
         level5Tutorial.highScoreManager = highScoreManager;
-        level5Tutorial.TwoLeft = Make("TwoLeft", level5Tutorial.gameObject, false);
-        level5Tutorial.OneLeft = Make("OneLeft", level5Tutorial.gameObject, false);
-        level5Tutorial.ZeroLeft = Make("ZeroLeft", level5Tutorial.gameObject, false);
+        level5Tutorial.TwoLeft = Hint("TwoLeft", level5Tutorial.gameObject);
+        level5Tutorial.OneLeft = Hint("OneLeft", level5Tutorial.gameObject);
+        level5Tutorial.ZeroLeft = Hint("ZeroLeft", level5Tutorial.gameObject);
+    }
+
+    /// <summary>
+    /// A tutorial hint: a picture that starts hidden.
+    /// </summary>
+    private static GameObject Hint(string name, GameObject parent)
+    {
+        var hint = Make(name, parent, false);
+        hint.AddComponent<Image>();
+        return hint;
     }
 
     private static GameObject FlyingLabel<T>(string name, float seconds, string method) where T : MonoBehaviour

@@ -585,7 +585,7 @@ public class HighScoreManager : MonoBehaviour
             scoreStep = totalScoreFromMoves / remainingTime;
             remainingTimeStepTime = 0.8f / remainingTime;
             timeToDecrease = (gameDuration - Time.timeSinceLevelLoad) / remainingTime;
-            currentGameTime = remainingTime;
+            currentGameTime = gameDuration - Time.timeSinceLevelLoad;
             lastUpdateTime = Time.unscaledTime;
             animatedScoresFromMovesTime = true;
          }

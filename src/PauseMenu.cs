@@ -14,10 +14,14 @@ public class PauseMenu : MonoBehaviour
     }
 
     /// <summary>
-    /// The pause button's handler.
+    /// The pause button's handler; once the level has ended it does nothing.
     /// </summary>
     public void Pause()
     {
+        if (GameController.GetCurrentGameStatus() == GameStatus.Ended)
+        {
+            return;
+        }
         Time.timeScale = 0f;
         Canvas.enabled = true;
     }
@@ -42,7 +46,11 @@ public class PauseMenu : MonoBehaviour
 
     private void EndLevel(GameResult gameResult)
     {
-        var gameController = (GameSceneController)FindObjectOfType(typeof(GameSceneController));
-        gameController.EndGame(gameResult);
+        GameController.EndGame(gameResult);
+    }
+
+    private static GameSceneController GameController
+    {
+        get { return (GameSceneController)FindObjectOfType(typeof(GameSceneController)); }
     }
 }

@@ -32,14 +32,15 @@ public class PlayerBehavior : MonoBehaviour
 
     void Update()
     {
-        // Read even while time is stopped: the level-3 tutorial mirrors it on unscaled time.
+        // Read even while time is stopped: the level-3 tutorial mirrors it on unscaled time. A new
+        // moving direction is taken only while time runs.
         drawingDirection = GetDrawingDirection();
 
         if (GameController.GetCurrentGameStatus() != GameStatus.Running)
         {
             return;
         }
-        if (drawingDirection != Vector3.zero)
+        if (drawingDirection != Vector3.zero && Time.timeScale > 0)
         {
             movingDirection = drawingDirection;
         }

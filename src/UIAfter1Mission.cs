@@ -23,6 +23,16 @@ public class UIAfter1Mission : MonoBehaviour, IWindowToShow
     private Vector2 destination;
 
     public Animator SoldierPawnMoveOnMap;
+
+    void Start()
+    {
+        // Opens once, when the map loads after the first mission.
+        if (GameProgress.Instance.CurrentLevel == 2 && !GameProgress.Instance.IsActionHappended("UIAfter1"))
+        {
+            Show();
+            GameProgress.Instance.RegisterAction("UIAfter1");
+        }
+    }
     
     public void Show()
     {

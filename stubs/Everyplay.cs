@@ -5,8 +5,8 @@ using UnityEngine;
 
 public static class Everyplay
 {
-    // Host-facing: whether a recorder is there (none on this machine).
-    public static bool RecordingSupported = false;
+    // Host-facing: whether a recorder is there; EVERYPLAY_RECORDING_SUPPORTED=1 says one is.
+    public static bool RecordingSupported = Environment.GetEnvironmentVariable("EVERYPLAY_RECORDING_SUPPORTED") == "1";
 
     private static bool recording;
 

@@ -47,6 +47,8 @@ public class EndTests : GameTest
             Assert.False(Shown("PauseMenu"));
             Press("Escape");
             Assert.False(Shown("PauseMenu"));
+            Click("PauseButton");
+            Assert.False(Shown("PauseMenu"));
         }
     }
 

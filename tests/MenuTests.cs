@@ -184,16 +184,14 @@ public class MenuTests : GameTest
     }
 
     [Fact]
-    public void AfterFirstMissionWindowHidesLevelTwoUntilClosedThenScrollsMap()
+    public void AfterFirstMissionWindowOpensOnceHidingLevelTwoUntilClosedThenScrollsMap()
     {
         Complete(1, 3);
         Load("LevelsScene");
         Wait(0.02f);
-        var window = FindScript<UIAfter1Mission>();
         var map = Find("Map").GetComponent<RectTransform>();
-        window.Show();
         Assert.True(Shown("UIAfter1Mission"));
-        Assert.NotNull(window.MainImage.sprite);
+        Assert.NotNull(FindScript<UIAfter1Mission>().MainImage.sprite);
         Assert.False(Find("Level2").activeSelf);
         Assert.Equal(-170f, map.anchoredPosition.y);
         Click("After1Close");
@@ -202,6 +200,11 @@ public class MenuTests : GameTest
         Assert.InRange(map.anchoredPosition.y, -350f, -190f);
         Wait(3f);
         Assert.InRange(map.anchoredPosition.y, -380f, -360f);
+
+        Restart();
+        Load("LevelsScene");
+        Wait(0.02f);
+        Assert.False(Shown("UIAfter1Mission"));
     }
 
     [Fact]

@@ -99,9 +99,14 @@ public class PlayTests : GameTest
                 level + string.Concat(shown.Select(o => " " + o.name)) + " " + Time.timeScale);
             if (tutorial)
             {
+                // A key pressed while the window is open does not set the pawn off.
+                Press("Up");
+                var at = Player.GetY();
                 Click("Close");
                 Assert.Equal(1f, Time.timeScale);
                 Assert.Empty(shown);
+                Wait(0.1f);
+                Assert.Equal(at, Player.GetY());
             }
         }
     }
@@ -224,6 +229,24 @@ public class PlayTests : GameTest
         Wait(3f);
         Assert.Equal("0.00", TextOf("TimeText"));
         Assert.Equal("71049", TextOf("ScoreValue"));
+
+        // Under 15 s left: the clock counts down from the time left, the score never above its total.
+        Play(4);
+        Wait(168f - Time.timeSinceLevelLoad);
+        Go("Down", 5);
+        Go("Left", 55);
+        Press("Up");
+        Until(() => EndWindow.enabled);
+        Assert.Equal("Land taken back!", TextOf("WindowTitle"));
+        var left = float.Parse(TextOf("TimeText"));
+        var scores = new List<int>();
+        for (var frame = 0; frame < 100; frame++)
+        {
+            Wait(0.02f);
+            Assert.InRange(float.Parse(TextOf("TimeText")), 0f, left);
+            scores.Add(int.Parse(TextOf("ScoreValue")));
+        }
+        Assert.Equal(scores.Max(), scores.Last());
     }
 
     [Fact]
