@@ -48,6 +48,6 @@ public static class FloodFill
 
     private static bool Holds(Area[][] map, int i, int j, AreaState state)
     {
-        return i >= 0 && i < map.Length && j >= 0 && j < map[i].Length && (map[i][j].State & state) == state;
+        return MapHelper.IsOnMap(map, i, j) && (map[i][j].State & state) == state;
     }
 }

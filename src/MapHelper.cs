@@ -36,20 +36,20 @@ public static class MapHelper
         var southWest = map[0][0].WSPoint;
         var i = (int)Math.Floor((position.x - southWest.x) / Constants.GameScene.SQUARE);
         var j = (int)Math.Floor((position.y - southWest.y) / Constants.GameScene.SQUARE);
-        if (i < 0 || i >= map.Length || j < 0 || j >= map[i].Length)
-        {
-            return null;
-        }
-        return new MapPoint(i, j);
+        return IsOnMap(map, i, j) ? new MapPoint(i, j) : null;
+    }
+
+    /// <summary>
+    /// Whether column i and row j lie on the map.
+    /// </summary>
+    public static bool IsOnMap(Area[][] map, int i, int j)
+    {
+        return i >= 0 && i < map.Length && j >= 0 && j < map[i].Length;
     }
 
     private static MapPoint EnemyLandAt(Area[][] map, int i, int j)
     {
-        if (i < 0 || i >= map.Length || j < 0 || j >= map[i].Length)
-        {
-            return null;
-        }
-        if ((map[i][j].State & AreaState.EnemyLand) != AreaState.EnemyLand)
+        if (!IsOnMap(map, i, j) || (map[i][j].State & AreaState.EnemyLand) != AreaState.EnemyLand)
         {
             return null;
         }

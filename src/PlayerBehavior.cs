@@ -86,7 +86,7 @@ public class PlayerBehavior : MonoBehaviour
         var map = GameController.GameMap;
         var nextX = x + (int)movingDirection.x;
         var nextY = y + (int)movingDirection.y;
-        if (nextX < 0 || nextX >= map.Length || nextY < 0 || nextY >= map[nextX].Length)
+        if (!MapHelper.IsOnMap(map, nextX, nextY))
         {
             Stop();
             return;

@@ -115,7 +115,7 @@ public class SoldierBehavior : MonoBehaviour
     private bool IsBlocked(int i, int j, List<Area> bouncedOff)
     {
         var map = gameController.GameMap;
-        if (i < 0 || i >= map.Length || j < 0 || j >= map[i].Length)
+        if (!MapHelper.IsOnMap(map, i, j))
         {
             return true;
         }

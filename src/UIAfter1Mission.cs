@@ -8,6 +8,7 @@ using UnityEngine.UI;
 public class UIAfter1Mission : MonoBehaviour, IWindowToShow
 {
     readonly int playOnce = Animator.StringToHash("PlayOnce");
+    private const string ShownAction = "UIAfter1";
 
     public GameObject ButtonL1;
     public ButtonBehaviour ButtonBehaviourL1;
@@ -27,10 +28,10 @@ public class UIAfter1Mission : MonoBehaviour, IWindowToShow
     void Start()
     {
         // Opens once, when the map loads after the first mission.
-        if (GameProgress.Instance.CurrentLevel == 2 && !GameProgress.Instance.IsActionHappended("UIAfter1"))
+        if (GameProgress.Instance.CurrentLevel == 2 && !GameProgress.Instance.IsActionHappended(ShownAction))
         {
             Show();
-            GameProgress.Instance.RegisterAction("UIAfter1");
+            GameProgress.Instance.RegisterAction(ShownAction);
         }
     }
     
