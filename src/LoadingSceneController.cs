@@ -15,6 +15,8 @@ public class LoadingSceneController : MonoBehaviour
 
     void Start()
     {
+        // A level's end window leaves time stopped; the scenes behind this one run on it.
+        Time.timeScale = 1f;
         Application.LoadLevel(sceneToLoad);
     }
 }

@@ -187,8 +187,10 @@ public class MenuTests : GameTest
     public void AfterFirstMissionWindowOpensOnceHidingLevelTwoUntilClosedThenScrollsMap()
     {
         Complete(1, 3);
-        Load("LevelsScene");
-        Wait(0.02f);
+        // Back from a level as EndMap goes, with time left stopped by the end window.
+        Time.timeScale = 0f;
+        LoadingSceneController.NavigateTo(Constants.Scenes.LevelsScene);
+        Wait(0.06f);
         var map = Find("Map").GetComponent<RectTransform>();
         Assert.True(Shown("UIAfter1Mission"));
         Assert.NotNull(FindScript<UIAfter1Mission>().MainImage.sprite);
