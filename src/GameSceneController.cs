@@ -198,9 +198,9 @@ public class GameSceneController : MonoBehaviour
     {
         // The map must be loaded here in Awake because Start reads gameLevel and GameMap.
         gameLevel = LevelsProvider.GetMap(SelectedLevel, IsLevelDifficultySetToEasy);
-        gameLevel.LevelNumber = SelectedLevel;
         if (gameLevel != null)
         {
+            gameLevel.LevelNumber = SelectedLevel;
             GameMap = gameLevel.GameMap;
             highScoreManager.InitTheGame(gameLevel.GameDuration, gameLevel.GameMoves, gameLevel.GameGoal, gameLevel.GameGoalInPercentage);
         }

@@ -29,10 +29,11 @@ public class HUDFPS : MonoBehaviour
 
    void Update()
    {
-      timeleft -= Time.deltaTime;
+      // On unscaled time, so the interval still ends while the game is paused.
+      timeleft -= Time.unscaledDeltaTime;
       // Adds the instantaneous rate scaled by timeScale, so the reading drops to 0 while the game
       // is paused.
-      accum += Time.timeScale / Time.deltaTime;
+      accum += Time.timeScale / Time.unscaledDeltaTime;
       ++frames;
 
       // Interval ended - update GUI text and start new interval

@@ -74,6 +74,7 @@ public class HighScoreManager : MonoBehaviour
    private float currentScoreWithoutBonusMovesTime;
    private bool animatedScoresFromMovesTime;
    private float scoreStep;
+   private float timeScoreStep;
    private float gasStepTime;
    private float remainingTimeStepTime;
    private float timeToDecrease;
@@ -346,7 +347,8 @@ public class HighScoreManager : MonoBehaviour
 
    internal void ReportUserMove(bool animateGasDecrease)
    {
-      if (IsMovesEnabled)
+      // Fuel stops at zero: below it, -1 would read as unlimited fuel.
+      if (IsMovesEnabled && gameMoves > 0)
       {
          gameMoves--;
          UpdateUIGasStatus();
@@ -400,8 +402,7 @@ public class HighScoreManager : MonoBehaviour
    {
       if (IsMovesEnabled)
       {
-         // gameMoves can go below zero if moves keep being reported after fuel runs out, so the
-         // test is <= rather than ==.
+         // ReportUserMove stops fuel at zero, so this is zero moves left.
          return gameMoves <= 0;
       }
       return false;
@@ -564,12 +565,13 @@ public class HighScoreManager : MonoBehaviour
    internal void StartScoreIncreaseAnimation(EndLevelWindow uiEndLevelMenu)
    {
       this.uiEndLevelMenu = uiEndLevelMenu;
-      // Only one step value survives. When fuel and timer are both enabled, the timer branch
-      // overwrites scoreStep, and Update only ever takes the moves branch.
+      // Fuel left is counted up first, a move's bonus a step; the time left then counts up the
+      // rest of the bonus, with a step of its own.
       float totalScoreFromMoves = currentScore - currentScoreWithoutBonusMovesTime;
       if (IsMovesEnabled && gameMoves > 0)
       {
-         scoreStep = totalScoreFromMoves / gameMoves;
+         scoreStep = 10f * 9.8f;
+         totalScoreFromMoves -= gameMoves * scoreStep;
          gasStepTime = 0.8f / gameMoves;
          lastUpdateTime = Time.unscaledTime;
          animatedScoresFromMovesTime = true;
@@ -582,7 +584,7 @@ public class HighScoreManager : MonoBehaviour
             // The count-up always uses at least 15 steps. With 5 s left, each step lowers the
             // shown time by 5/15 and the animation runs about 0.8 s in total.
             remainingTime = Math.Max(remainingTime, 15f);
-            scoreStep = totalScoreFromMoves / remainingTime;
+            timeScoreStep = totalScoreFromMoves / remainingTime;
             remainingTimeStepTime = 0.8f / remainingTime;
             timeToDecrease = (gameDuration - Time.timeSinceLevelLoad) / remainingTime;
             currentGameTime = gameDuration - Time.timeSinceLevelLoad;
@@ -598,7 +600,7 @@ public class HighScoreManager : MonoBehaviour
       {
          // Runs on unscaled time so the count-up works while the game is paused. Each tick moves
          // one unit of fuel or time into the score; the final tick snaps to the exact total.
-         if (IsMovesEnabled && lastUpdateTime + gasStepTime < Time.unscaledTime)
+         if (IsMovesEnabled && (gameMoves > 0 || !IsTimeEnabled) && lastUpdateTime + gasStepTime < Time.unscaledTime)
          {
             lastUpdateTime = Time.unscaledTime;
             if (gameMoves > 0)
@@ -618,14 +620,14 @@ public class HighScoreManager : MonoBehaviour
                animatedScoresFromMovesTime = false;
             }
          }
-         else if (IsTimeEnabled && lastUpdateTime + remainingTimeStepTime < Time.unscaledTime)
+         else if (IsTimeEnabled && (!IsMovesEnabled || gameMoves == 0) && lastUpdateTime + remainingTimeStepTime < Time.unscaledTime)
          {
             lastUpdateTime = Time.unscaledTime;
             currentGameTime -= timeToDecrease;
             if (currentGameTime > 0)
             {
                UpdateRemaingTimeText(currentGameTime);
-               currentScoreWithoutBonusMovesTime += scoreStep;
+               currentScoreWithoutBonusMovesTime += timeScoreStep;
                AnimateAddScores(currentScoreWithoutBonusMovesTime);
                uiEndLevelMenu.UpdateScoreText(currentScoreWithoutBonusMovesTime);
                uiEndLevelMenu.UpdateStarsNumber(GetNumberOfStarsWithoutBonus(currentScoreWithoutBonusMovesTime));

@@ -18,12 +18,18 @@ public class NeedMoreStars : MonoBehaviour
             int starsNumber = GameProgress.Instance.CurrentStarsNumber;
             int requiredStarsNumber = Constants.RequiredNumberOfStars[buttonLevel];
 
-            // Level 36 swaps the title and info to the bonus wording before the star check runs.
+            // Level 36 swaps the title and info to the bonus wording before the star check runs;
+            // any other level puts the usual wording back.
             if (buttonLevel == 36)
             {
                 titleText.text = LocalizationProvider.GetString("NR_TitleText_Bonus", titleText);
                 infoText.text = LocalizationProvider.GetString("NR_InfoText_Bonus", infoText);
 
+            }
+            else
+            {
+                titleText.text = LocalizationProvider.GetString("NR_TitleText", titleText);
+                infoText.text = LocalizationProvider.GetString("NR_InfoText", infoText);
             }
 
             // Example: 12 stars against 15 required writes "12" and "15" into the second text and

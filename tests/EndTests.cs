@@ -227,6 +227,14 @@ public class EndTests : GameTest
             Assert.Equal(shows, text.text);
             Assert.Equal(colour, text.color);
         }
+
+        // Paused, the counter still reads, at 0; running again, it reads the rate.
+        Press("Escape");
+        Wait(1f);
+        Assert.Equal("0.00 FPS", text.text);
+        Press("Escape");
+        Wait(1f);
+        Assert.Equal("50.00 FPS", text.text);
     }
 
     [Fact]

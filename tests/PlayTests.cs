@@ -247,6 +247,20 @@ public class PlayTests : GameTest
             scores.Add(int.Parse(TextOf("ScoreValue")));
         }
         Assert.Equal(scores.Max(), scores.Last());
+
+        // Fuel and time left: the moves are counted first, 98 points each, then the seconds.
+        Play(23);
+        Go("Up", 42);
+        Press("Left");
+        Until(() => EndWindow.enabled);
+        var clock = TextOf("TimeText");
+        Until(() => TextOf("FuelText") == "7");
+        var score = int.Parse(TextOf("ScoreValue"));
+        Until(() => TextOf("FuelText") == "0");
+        Assert.Equal(clock, TextOf("TimeText"));
+        Assert.Equal(score + 7 * 98, int.Parse(TextOf("ScoreValue")));
+        Wait(4f);
+        Assert.Equal("0.00", TextOf("TimeText"));
     }
 
     [Fact]

@@ -19,6 +19,8 @@ namespace UnityEngine
 
         public static float deltaTime { get; private set; }
 
+        public static float unscaledDeltaTime { get; private set; }
+
         public static float timeScale
         {
             get { return scale; }
@@ -42,13 +44,14 @@ namespace UnityEngine
             scaled += step;
             sinceLoad += step;
             deltaTime = (float)step;
+            unscaledDeltaTime = delta;
         }
 
         internal static void Reset()
         {
             scaled = unscaled = sinceLoad = 0;
             scale = 1f;
-            deltaTime = 0f;
+            deltaTime = unscaledDeltaTime = 0f;
         }
     }
 
