@@ -160,11 +160,11 @@ public class HighScoreManager : MonoBehaviour
       }
       else if (IsTimeEnabled && IsMovesEnabled)
       {
-         var trans = FuelInditcator.GetComponent<RectTransform>();
-         var trans2 = TimeLabel.GetComponent<RectTransform>();
-         trans.anchoredPosition = new Vector2(trans.anchoredPosition.x, ScoresPanel.anchoredPosition.y);
+         var fuelTransform = FuelInditcator.GetComponent<RectTransform>();
+         var timeTransform = TimeLabel.GetComponent<RectTransform>();
+         fuelTransform.anchoredPosition = new Vector2(fuelTransform.anchoredPosition.x, ScoresPanel.anchoredPosition.y);
 
-         var verticalDiff = Mathf.Abs(trans.anchoredPosition.y - trans2.anchoredPosition.y);
+         var verticalDiff = Mathf.Abs(fuelTransform.anchoredPosition.y - timeTransform.anchoredPosition.y);
          ScoresPanel.anchoredPosition = new Vector2(ScoresPanel.anchoredPosition.x, ScoresPanel.anchoredPosition.y - verticalDiff);
       }
    }
@@ -519,19 +519,19 @@ public class HighScoreManager : MonoBehaviour
    {
       ScoreText.text = score.ToRoundStringNoFloat();
       GameScoreProgressSlider.value = 100f * (score / maxScore);
-      int twoStars = GetNumberOfStarsWithoutBonus(score);
-      if (twoStars > 0 && !Star1aFull.enabled)
+      int numberOfStars = GetNumberOfStarsWithoutBonus(score);
+      if (numberOfStars > 0 && !Star1aFull.enabled)
       {
          Star1aFull.enabled = true;
          NewStarEarned.Play();
       }
-      if (twoStars > 1 && !Star2aFull.enabled)
+      if (numberOfStars > 1 && !Star2aFull.enabled)
       {
          Star2aFull.enabled = true;
          Star2bFull.enabled = true;
          NewStarEarned.Play();
       }
-      if (twoStars > 2 && !Star3aFull.enabled)
+      if (numberOfStars > 2 && !Star3aFull.enabled)
       {
          Star3aFull.enabled = true;
          Star3bFull.enabled = true;
@@ -567,11 +567,11 @@ public class HighScoreManager : MonoBehaviour
       this.uiEndLevelMenu = uiEndLevelMenu;
       // Fuel left is counted up first, a move's bonus a step; the time left then counts up the
       // rest of the bonus, with a step of its own.
-      float totalScoreFromMoves = currentScore - currentScoreWithoutBonusMovesTime;
+      float bonusScore = currentScore - currentScoreWithoutBonusMovesTime;
       if (IsMovesEnabled && gameMoves > 0)
       {
          scoreStep = 10f * 9.8f;
-         totalScoreFromMoves -= gameMoves * scoreStep;
+         bonusScore -= gameMoves * scoreStep;
          gasStepTime = 0.8f / gameMoves;
          lastUpdateTime = Time.unscaledTime;
          animatedScoresFromMovesTime = true;
@@ -584,7 +584,7 @@ public class HighScoreManager : MonoBehaviour
             // The count-up always uses at least 15 steps. With 5 s left, each step lowers the
             // shown time by 5/15 and the animation runs about 0.8 s in total.
             remainingTime = Math.Max(remainingTime, 15f);
-            timeScoreStep = totalScoreFromMoves / remainingTime;
+            timeScoreStep = bonusScore / remainingTime;
             remainingTimeStepTime = 0.8f / remainingTime;
             timeToDecrease = (gameDuration - Time.timeSinceLevelLoad) / remainingTime;
             currentGameTime = gameDuration - Time.timeSinceLevelLoad;
