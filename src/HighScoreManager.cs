@@ -224,7 +224,7 @@ public class HighScoreManager : MonoBehaviour
    /// </summary>
    private float GetScore(float numberOfAreas)
    {
-      return ((20f + (numberOfAreas - 1f) * 0.0131f) / 2f) * numberOfAreas;
+      return ((20f + (numberOfAreas - 1f) * Constants.GameScene.USER_SCORE_INCREASE_R) / 2f) * numberOfAreas;
    }
 
    internal float GetPlayerCoveragePercentage()
@@ -244,7 +244,7 @@ public class HighScoreManager : MonoBehaviour
 
       var score = GetScore(squares);
       // Flat 10 points a square, used only to show the multiplier that the series adds.
-      var scoreWithoutBonus = squares * 10;
+      var scoreWithoutBonus = squares * Constants.GameScene.USER_SCORE_PER_SQUARE;
 
       currentScore += score;
 
@@ -423,7 +423,7 @@ public class HighScoreManager : MonoBehaviour
    {
       // While the +3 refuel animation is still running, the label keeps the pre-refuel count until
       // AnimateAddGas shows the real value.
-      FuelText.text = gameMovesComingFromGasAnimation ? (gameMoves - 3).ToString() : gameMoves.ToString();
+      FuelText.text = gameMovesComingFromGasAnimation ? (gameMoves - Constants.GameScene.GAS_GIVES_MOVES).ToString() : gameMoves.ToString();
       GasLabelAnimator.SetTrigger(playOnce);
    }
 
@@ -487,7 +487,7 @@ public class HighScoreManager : MonoBehaviour
       if (IsMovesEnabled)
       {
          gameMovesComingFromGasAnimation = true;
-         gameMoves = gameMoves + 3;
+         gameMoves = gameMoves + Constants.GameScene.GAS_GIVES_MOVES;
       }
    }
 

@@ -18,9 +18,9 @@ public class NeedMoreStars : MonoBehaviour
             int starsNumber = GameProgress.Instance.CurrentStarsNumber;
             int requiredStarsNumber = Constants.RequiredNumberOfStars[buttonLevel];
 
-            // Level 36 swaps the title and info to the bonus wording before the star check runs;
-            // any other level puts the usual wording back.
-            if (buttonLevel == 36)
+            // The last level, 36, swaps the title and info to the bonus wording before the star
+            // check runs; any other level puts the usual wording back.
+            if (buttonLevel == Constants.NUMBER_OF_LEVELS)
             {
                 titleText.text = LocalizationProvider.GetString("NR_TitleText_Bonus", titleText);
                 infoText.text = LocalizationProvider.GetString("NR_InfoText_Bonus", infoText);
