@@ -10,11 +10,11 @@ public class BackgroundImageLoader : MonoBehaviour {
 	}
 	
 	private Sprite GetSprite(int levelNumber) {
-		const int x = 2048;					// Size in pixels
-		const int y = 1536;
+		const int width = 2048;					// Size in pixels
+		const int height = 1536;
 		// LoadImage resizes the texture to the decoded image, so the 2048x1536 here is only a
 		// starting size.
-		var tex = new Texture2D(x,y, TextureFormat.RGB24, false);
+		var tex = new Texture2D(width,height, TextureFormat.RGB24, false);
 		// The image bytes must exist as Resources/Backgrounds/LevelN. If they don't, asset is null
 		// and reading bytes throws.
 		var asset = Resources.Load<TextAsset>("Backgrounds/Level" + levelNumber);

@@ -25,7 +25,7 @@ public class GameGoalBehavior : MonoBehaviour
     /// This target is in anchoredPosition units, so where it lands on screen depends on the
     /// RectTransform's anchors.
     /// </summary>
-    private static Vector2 scoreLabelLocationInUI = new Vector2(1024,-50);
+    private static Vector2 gameGoalLabelLocationInUI = new Vector2(1024,-50);
     // Use this for initialization
     void Start()
     {
@@ -38,11 +38,11 @@ public class GameGoalBehavior : MonoBehaviour
         // (0.4s) make the path curve rather than run straight.
         if (!moveAnimationDone && movmentAnimation)
         {
-            var x = Mathf.SmoothDamp(gameObjectRectTransform.anchoredPosition.x, scoreLabelLocationInUI.x, ref xVelocity, smoothTimeX);
-            var y = Mathf.SmoothDamp(gameObjectRectTransform.anchoredPosition.y, scoreLabelLocationInUI.y, ref yVelocity, smoothTimeY);
+            var x = Mathf.SmoothDamp(gameObjectRectTransform.anchoredPosition.x, gameGoalLabelLocationInUI.x, ref xVelocity, smoothTimeX);
+            var y = Mathf.SmoothDamp(gameObjectRectTransform.anchoredPosition.y, gameGoalLabelLocationInUI.y, ref yVelocity, smoothTimeY);
 
             gameObjectRectTransform.anchoredPosition = new Vector2(x, y);
-            var distance = Vector2.Distance(scoreLabelLocationInUI, gameObjectRectTransform.anchoredPosition);
+            var distance = Vector2.Distance(gameGoalLabelLocationInUI, gameObjectRectTransform.anchoredPosition);
             // Destroy takes effect at the end of the frame. Setting moveAnimationDone keeps
             // AnimateAddGameGoal from being called a second time.
             if (distance < 30)

@@ -454,8 +454,8 @@ public class GameSceneController : MonoBehaviour
         {
             case 4:
                 {
-                    bool areGameSituationOK = (isNeighbourLeftDownAreaEnemyLand && isNeighbourLeftUpAreaEnemyLand && isNeighbourRightUpAreaEnemyLand && isNeighbourRightDownAreaEnemyLand);
-                    if (!areGameSituationOK)
+                    bool areAllDiagonalsEnemyLand = (isNeighbourLeftDownAreaEnemyLand && isNeighbourLeftUpAreaEnemyLand && isNeighbourRightUpAreaEnemyLand && isNeighbourRightDownAreaEnemyLand);
+                    if (!areAllDiagonalsEnemyLand)
                     {
                         AddPrefabToArea(!isNeighbourLeftUpAreaEnemyLand, GameMap[i][j].WSPoint, area, BarbedWireVerticalPrefab);
                         AddPrefabToArea(!isNeighbourLeftUpAreaEnemyLand, GameMap[i][j].WSPoint, area, EnemyAreaBorderPost);
@@ -464,8 +464,8 @@ public class GameSceneController : MonoBehaviour
                 }
             case 3:
                 {
-                    bool gameSituationUpDownAreEnemyLandAndLeftRightAreNot = isNeighbourUpAreaEnemyLand && isNeighbourDownAreaEnemyLand;
-                    if (gameSituationUpDownAreEnemyLandAndLeftRightAreNot)
+                    bool areUpAndDownEnemyLand = isNeighbourUpAreaEnemyLand && isNeighbourDownAreaEnemyLand;
+                    if (areUpAndDownEnemyLand)
                     {
                         AddPrefabToArea(isNeighbourRightAreaEnemyLand && !isNeighbourLeftUpAreaEnemyLand, GameMap[i][j].WSPoint, area, BarbedWireHorizontalPrefab);
                         AddPrefabToArea(isNeighbourRightAreaEnemyLand && isNeighbourLeftUpAreaEnemyLand, GameMap[i][j].WSPoint, area, BarbedWireVerticalPrefab);
@@ -606,7 +606,7 @@ public class GameSceneController : MonoBehaviour
 
         // These are seed points on either side of the path. A seed can be null, which the loop
         // below skips.
-        var leftPointsOnEachSide = MapHelper.SerachForLeftRightPoints(GameMap, playerPath);
+        var pointsOnEachSide = MapHelper.SerachForLeftRightPoints(GameMap, playerPath);
         // Soldier positions are written into the map before flooding so Flood can report a region
         // as occupied. They are removed again after the borders are rebuilt. Keep this
         // before-and-after order.
@@ -614,7 +614,7 @@ public class GameSceneController : MonoBehaviour
         {
             soldierBehavior.UpdateLocation();
         }
-        foreach (var point in leftPointsOnEachSide)
+        foreach (var point in pointsOnEachSide)
         {
             if (point == null) continue;
             var isSomebodyOnIt = false;

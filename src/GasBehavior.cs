@@ -34,9 +34,9 @@ public class GasBehavior : MonoBehaviour
         refuelTank = GetComponent<AudioSource>();
         // The target y is the top world edge minus 1.5795231. For example, a top edge at 3.8397615
         // gives y = 2.2602384.
-        var gameHeightHalf = 1.5795231f;
+        var fuelLabelDistanceFromTop = 1.5795231f;
         var ScreenSizeVector = Camera.main.ViewportToWorldPoint(new Vector2(1, 1));
-        fuelLabelLocationAsWorldPoint.y = ScreenSizeVector.y - gameHeightHalf;
+        fuelLabelLocationAsWorldPoint.y = ScreenSizeVector.y - fuelLabelDistanceFromTop;
     }
 
     void Update()

@@ -2,7 +2,7 @@ using UnityEngine;
 using UnityEngine.UI;
 
 public class ScoreBehaviorForGasDecrease : MonoBehaviour {
-	private Vector2 scoreLabelLocationInUI = new Vector2 (114f, -137f);  //score counter location in UI
+	private Vector2 fuelLabelLocationInUI = new Vector2 (114f, -137f);  //fuel counter location in UI
 
 	private float smoothTimeX = 0.6f;
 	private float smoothTimeY = 0.6f;
@@ -30,11 +30,11 @@ public class ScoreBehaviorForGasDecrease : MonoBehaviour {
 	void Update(){
 		// Nothing moves until TurnOnMovementAnimation is called.
 		if(!moveAnimationDone && movmentAnimation){
-		float newX = Mathf.SmoothDamp (gameObjectRectTransform.anchoredPosition.x, scoreLabelLocationInUI.x, ref xVelocity, smoothTimeX);
-		float newY = Mathf.SmoothDamp (gameObjectRectTransform.anchoredPosition.y, scoreLabelLocationInUI.y, ref yVelocity, smoothTimeY);
+		float newX = Mathf.SmoothDamp (gameObjectRectTransform.anchoredPosition.x, fuelLabelLocationInUI.x, ref xVelocity, smoothTimeX);
+		float newY = Mathf.SmoothDamp (gameObjectRectTransform.anchoredPosition.y, fuelLabelLocationInUI.y, ref yVelocity, smoothTimeY);
 
 		gameObjectRectTransform.anchoredPosition = new Vector2 (newX, newY);
-		float distance = Vector2.Distance (scoreLabelLocationInUI, gameObjectRectTransform.anchoredPosition);
+		float distance = Vector2.Distance (fuelLabelLocationInUI, gameObjectRectTransform.anchoredPosition);
 
 		// Within 30 units the label counts as arrived. The flag is set first because Destroy only
 		// takes effect at the end of the frame.
@@ -54,9 +54,9 @@ public class ScoreBehaviorForGasDecrease : MonoBehaviour {
 				newColor.a = newA;
 				TextObject.color = newColor;
 
-				Color newColor2 = BackgroundImage.color;
-				newColor2.a = newA;
-				BackgroundImage.color = newColor2;
+				Color panelColor = BackgroundImage.color;
+				panelColor.a = newA;
+				BackgroundImage.color = panelColor;
 		}
 		}
 	}

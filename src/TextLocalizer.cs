@@ -10,7 +10,7 @@ public class TextLocalizer : MonoBehaviour
 
     private void Start()
     {
-        Text tb = GetComponent<Text>();
-        tb.text = LocalizationProvider.GetString(KeyName, tb);
+        Text text = GetComponent<Text>();
+        text.text = LocalizationProvider.GetString(KeyName, text);
     }
 }

@@ -37,10 +37,10 @@ public class UIAfter1Mission : MonoBehaviour, IWindowToShow
     
     public void Show()
     {
-        RectTransform rtB = ButtonL2.GetComponent<RectTransform>();
+        RectTransform buttonL2Transform = ButtonL2.GetComponent<RectTransform>();
         // Example: button at y 530 gives a yDistance of 500, so the map target is its current y
         // minus 500.
-        float yDistance = rtB.anchoredPosition.y - 30;
+        float yDistance = buttonL2Transform.anchoredPosition.y - 30;
 
         destination = new Vector2(MapRectTransform.anchoredPosition.x, MapRectTransform.anchoredPosition.y - yDistance);
 
@@ -72,8 +72,8 @@ public class UIAfter1Mission : MonoBehaviour, IWindowToShow
         {
             // Target is destination.y minus a further 30; Distance still measures against
             // destination, so the 0.5 stop rarely triggers and the 2 s timeout usually ends it.
-            float a = Mathf.SmoothDamp(MapRectTransform.anchoredPosition.y, destination.y - 30, ref yVelocity, smoothTimeY);
-            MapRectTransform.anchoredPosition = new Vector2(MapRectTransform.anchoredPosition.x, a);
+            float y = Mathf.SmoothDamp(MapRectTransform.anchoredPosition.y, destination.y - 30, ref yVelocity, smoothTimeY);
+            MapRectTransform.anchoredPosition = new Vector2(MapRectTransform.anchoredPosition.x, y);
 
             float distance = Vector2.Distance(destination, MapRectTransform.anchoredPosition);
 
