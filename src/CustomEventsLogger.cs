@@ -64,7 +64,7 @@ public static class CustomEventsLogger
          {"numberOfTries", numberOfTries}
       };
       // The event name is the enum name followed by the number, e.g. level 7 gives "Level7".
-      var result = Analytics.CustomEvent(CustomEventType.Level + levelNumber.ToString(), parameters);
+      Analytics.CustomEvent(CustomEventType.Level + levelNumber.ToString(), parameters);
       if (FB.IsInitialized)
       {
          FB.LogAppEvent(CustomEventType.Level + levelNumber.ToString(), null, parameters);

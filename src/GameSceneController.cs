@@ -1,8 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
-using EveryplaySamples;
 using Facebook.Unity;
-using Facebook.Unity.Canvas;
 using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.EventSystems;
@@ -172,8 +170,7 @@ public class GameSceneController : MonoBehaviour
         {
             // Pausing simulates a click on the pause button so the button's own handler does the
             // work.
-            var ped = new PointerEventData(EventSystem.current);
-            ExecuteEvents.Execute(PauseMenuButton.gameObject, ped, ExecuteEvents.pointerClickHandler);
+            ExecuteEvents.Execute(PauseMenuButton.gameObject, new PointerEventData(EventSystem.current), ExecuteEvents.pointerClickHandler);
             if (everyplaySupported && Everyplay.IsRecording())
             {
                 Everyplay.PauseRecording();
@@ -837,7 +834,7 @@ public class GameSceneController : MonoBehaviour
         {
             // The window is shown only after the player's animation finishes. Stopping time inside
             // this callback lets that animation play first.
-            System.Action showEndLevelCanvas = new System.Action(() =>
+            System.Action showEndLevelCanvas = () =>
             {
                 UIEndLevelMenu.ShowCanvas(
                                 numberOfStars,
@@ -853,7 +850,7 @@ public class GameSceneController : MonoBehaviour
                 Time.timeScale = 0f;
                 if (gameResult == GameResult.Won)
                     highScoreManager.StartScoreIncreaseAnimation(UIEndLevelMenu);
-            });
+            };
             // Quitting or retrying shows the window at once, with no animation.
             if ((gameResult == GameResult.TerminatedToQuit) || (gameResult == GameResult.TerminatedToRetry))
             {

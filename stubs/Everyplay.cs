@@ -56,11 +56,3 @@ public class EveryplayThumbnailPool : MonoBehaviour
     public int availableThumbnailCount { get; private set; }
     public Texture2D[] thumbnailTextures { get; private set; } = new Texture2D[0];
 }
-
-namespace EveryplaySamples
-{
-    // The scripts import this namespace; nothing in it is used.
-    internal static class SamplesNamespace
-    {
-    }
-}

@@ -70,11 +70,3 @@ namespace Facebook.Unity
         }
     }
 }
-
-namespace Facebook.Unity.Canvas
-{
-    // The scripts import this namespace; nothing in it is used.
-    internal static class CanvasNamespace
-    {
-    }
-}
