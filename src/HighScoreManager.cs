@@ -14,6 +14,10 @@ public class HighScoreManager : MonoBehaviour
    /// score.
    /// </summary>
    private const float PercentageSliderMax = 280f;
+   /// <summary>
+   /// The bonus for each move of fuel left at a win.
+   /// </summary>
+   private const float ScorePerMoveLeft = 10f * 9.8f;
    private float totalNumberOfSquares;
    private float numberOfConqueredSquares;
    private int gameMoves;
@@ -469,7 +473,7 @@ public class HighScoreManager : MonoBehaviour
       {
          if (IsMovesEnabled && gameMoves > 0)
          {
-            currentScore = currentScore + gameMoves * 10f * 9.8f;
+            currentScore = currentScore + gameMoves * ScorePerMoveLeft;
          }
          if (IsTimeEnabled)
          {
@@ -570,7 +574,7 @@ public class HighScoreManager : MonoBehaviour
       float bonusScore = currentScore - currentScoreWithoutBonusMovesTime;
       if (IsMovesEnabled && gameMoves > 0)
       {
-         scoreStep = 10f * 9.8f;
+         scoreStep = ScorePerMoveLeft;
          bonusScore -= gameMoves * scoreStep;
          gasStepTime = 0.8f / gameMoves;
          lastUpdateTime = Time.unscaledTime;
